@@ -199,11 +199,6 @@ public static class PredicateHelper
         if (property.Contains("__"))
             property = property.Replace("__", ".");
 
-        // Only a single-segment path is converted to text; members reached through a collection
-        // step are converted when the recursion hits their last segment.
-        if (!property.Contains("."))
-            return new List<Expression>() { convertNumericToString ? HandleNumericMember(Expression.Property(param, property)) : Expression.Property(param, property) };
-
         int index = property.IndexOf(".", StringComparison.InvariantCulture);
 
         // A path step whose type implements IEnumerable<T> opens a new element parameter and
@@ -225,6 +220,11 @@ public static class PredicateHelper
 
             return memberExpressions;
         }
+
+        // Only a single-segment path is converted to text; members reached through a collection
+        // step are converted when the recursion hits their last segment.
+        if (!property.Contains("."))
+            return new List<Expression>() { convertNumericToString ? HandleNumericMember(Expression.Property(param, property)) : Expression.Property(param, property) };
 
         var expression = Expression.Property(param, property.Substring(0, index));
         return GetMemberExpression(expression, property.Substring(index + 1), convertNumericToString);

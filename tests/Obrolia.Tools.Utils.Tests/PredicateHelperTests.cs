@@ -21,6 +21,14 @@ namespace Obrolia.Tools.Utils.Tests
         }
 
         [Fact]
+        public void A_path_ending_in_a_member_of_collection_elements_becomes_an_Any()
+        {
+            Assert.Equal(new[] { 2 }, Ids(PredicateHelper.Equal<Order>("Tags.Name", "blue", false)));
+            Assert.Equal(new[] { 1, 2 }, Ids(PredicateHelper.Contain<Order>("Tags.Name", "E", false)));
+            Assert.Equal(new[] { 1 }, Ids(PredicateHelper.Equal<Order>("Tags.Children.Name", "x", false)));
+        }
+
+        [Fact]
         public void Contain_with_convertNumericToString_matches_numbers_and_dates_as_text()
         {
             Assert.Equal(new[] { 1 }, Ids(PredicateHelper.Contain<Order>("Customer.Rate", "1,5", true)));
