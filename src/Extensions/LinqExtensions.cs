@@ -20,7 +20,7 @@ namespace Obrolia.Tools.Utils.Extensions
                 memberName = memberName.Replace("__", ".");
 
             // Each segment is matched case-insensitively against the public instance properties of
-            // the type reached by the previous segment.
+            // the type reached so far; a skipped bracketed segment adds no step.
             var properties = memberName.Split('.');
 
             // Entry 0 is the lambda parameter; each later entry is a property access on the entry
@@ -32,7 +32,7 @@ namespace Obrolia.Tools.Utils.Extensions
             for (var i = 0; i < properties.Length; i++)
             {
                 //strip indexing from each property defined; we do not support indexed based sorting
-                var prop = types[i].GetProperty(properties[i].Split('[')[0],
+                var prop = types.Last().GetProperty(properties[i].Split('[')[0],
                     BindingFlags.IgnoreCase | BindingFlags.Public | BindingFlags.Instance);
                 
                 // A misspelled, static or non-public segment throws here, before the query is ever
@@ -45,7 +45,7 @@ namespace Obrolia.Tools.Utils.Extensions
                 else
                 {
                     propertyInfos.Add(prop);
-                    expressions.Add(Expression.Property(expressions[i], propertyInfos[i]));
+                    expressions.Add(Expression.Property(expressions.Last(), propertyInfos.Last()));
                     types.Add(prop.PropertyType);
                 }
             }

@@ -36,7 +36,7 @@ public static class PredicateHelper
         // are wrapped later.
         if (members.Last().Type == typeof(string))
         {
-            constant = Expression.Constant(value.ToString());
+            constant = Expression.Constant(value?.ToString(), typeof(string));
         }
         else
         {
