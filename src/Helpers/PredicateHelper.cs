@@ -410,10 +410,12 @@ public static class PredicateHelper
 
     static PredicateHelper()
     {
-        var dateParam = Expression.Parameter(typeof(DateTime), "date");
         // Builds day/month/year text as dd/MM/yyyy with left zero padding via Right; for example 5
         // March 2024 gives "05/03/2024".
-        Date_ToString = Expression.Lambda<Func<DateTime, string>>(Expression.Add(Expression.Add(Expression.Add(Expression.Add(Expression.Call(null, typeof(StringExtensions).GetMethod("Right", new[] { typeof(string), typeof(int) }), Expression.Add(Expression.Constant("0", typeof(string)), Expression.Call(Expression.Property(dateParam, typeof(DateTime).GetMethod("get_Day", new Type[] { })), typeof(int).GetMethod("ToString", new Type[] { })), typeof(string).GetMethod("Concat", new[] { typeof(string), typeof(string) })), Expression.Constant(2, typeof(int))), Expression.Constant("/", typeof(string)), typeof(string).GetMethod("Concat", new[] { typeof(string), typeof(string) })), Expression.Call(null, typeof(StringExtensions).GetMethod("Right", new[] { typeof(string), typeof(int) }), Expression.Add(Expression.Constant("0", typeof(string)), Expression.Call(Expression.Property(dateParam, typeof(DateTime).GetMethod("get_Month", new Type[] { })), typeof(int).GetMethod("ToString", new Type[] { })), typeof(string).GetMethod("Concat", new[] { typeof(string), typeof(string) })), Expression.Constant(2, typeof(int))), typeof(string).GetMethod("Concat", new[] { typeof(string), typeof(string) })), Expression.Constant("/", typeof(string)), typeof(string).GetMethod("Concat", new[] { typeof(string), typeof(string) })), Expression.Call(null, typeof(StringExtensions).GetMethod("Right", new[] { typeof(string), typeof(int) }), Expression.Add(Expression.Constant("00", typeof(string)), Expression.Call(Expression.Property(dateParam, typeof(DateTime).GetMethod("get_Year", new Type[] { })), typeof(int).GetMethod("ToString", new Type[] { })), typeof(string).GetMethod("Concat", new[] { typeof(string), typeof(string) })), Expression.Constant(4, typeof(int))), typeof(string).GetMethod("Concat", new[] { typeof(string), typeof(string) })), new[] { dateParam });
+        Date_ToString = date =>
+            StringExtensions.Right("0" + date.Day.ToString(), 2) + "/" +
+            StringExtensions.Right("0" + date.Month.ToString(), 2) + "/" +
+            StringExtensions.Right("00" + date.Year.ToString(), 4);
     }
 
     /// <summary>
