@@ -182,8 +182,8 @@ public static class PredicateHelper
             p => p.s,
             p => p.f);
 
-        var parameters = ParameterRebinder.ReplaceParameters(dict, rightExpr.Body);
-        return Expression.Lambda<T>(merge(leftExpr.Body, parameters), leftExpr.Parameters);
+        var rightBody = ParameterRebinder.ReplaceParameters(dict, rightExpr.Body);
+        return Expression.Lambda<T>(merge(leftExpr.Body, rightBody), leftExpr.Parameters);
     }
 
     #endregion
